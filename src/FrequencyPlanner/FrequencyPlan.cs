@@ -205,7 +205,7 @@ namespace FrequencyPlanner
 				
 				numSimple = goodN1s.Item(L).N1 * input.numerator;
 				denSimple = input.denominator;
-				cFactor = Utilities.GCD.ComputeGCD_Iterative(numSimple, denSimple);
+				cFactor = GCD.ComputeGCD_Iterative(numSimple, denSimple);
 				numSimple = numSimple / cFactor;
 				denSimple = denSimple / cFactor;
 				// foscd is recomputed from fin in double and truncated, rather than taken from the

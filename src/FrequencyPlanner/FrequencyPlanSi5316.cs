@@ -2,7 +2,6 @@ using System;
 using System.Xml.Schema;
 
 using freqPlanner = FrequencyPlanner;
-using altova = Altova;
 
 namespace FrequencyPlanner {
     //Si5316 Frequency Planning Functionality 

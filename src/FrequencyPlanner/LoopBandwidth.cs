@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Schema;
 
-using altova = Altova;
 
 using PrecisionClock;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Xml.Schema;
 
-using altova = Altova;
 
 namespace FrequencyPlanner {
     /// <summary>

@@ -51,7 +51,7 @@ namespace PrecisionClock
             // Turning I2C off goes back to SMB_dbg mode and sets the address to -1.
             if (enable)
             {
-                ((PrecisionClkLowLevel)this._dut).CommunicationMode = MCUInterface.F32xMCUCommunication.CommunicationModeType.I2C;
+                ((PrecisionClkLowLevel)this._dut).CommunicationMode = MCUInterface.F32xMCUCommunication.CommunicationModeType.I2C_MODE;
                 ((PrecisionClkLowLevel)this._dut).I2C_ADDRESS = I2C_address;
             }
             else

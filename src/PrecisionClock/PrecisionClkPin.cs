@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using FrequencyPlanner;
 using MCUInterface;
+using Range = FrequencyPlanner.Range;
 
 namespace PrecisionClock
 {
@@ -265,7 +266,7 @@ namespace PrecisionClock
 			FrequencyPlanPin PlanPin = new FrequencyPlanPin();
 			FrequencyPlanValuesPin xvalues = PlanPin.FindSolution(base.GetPinAsString("FRQSEL"), base.GetPinAsString("FRQTBL"), this.IsNarrowband);
 			if (_R.UseFSYNC)
-				xvalues.useFSYNC = base.GetPinAsString("ck_conf").Equals("1");
+				xvalues.useFSYNC = base.GetPinAsString("ck_conf").Equals("H");
 			return xvalues;
 		}
 

@@ -240,6 +240,7 @@ namespace PrecisionClock
         Si5365all,
         Si5319,
         Si5324,
-        Si5369
+        Si5369,
+        None
     }
 }

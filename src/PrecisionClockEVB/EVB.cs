@@ -289,12 +289,12 @@ namespace PrecisionClockEVB
                 finally { _cpld.Close(); }
             }
 
-            public DUTInputOption ReadMUXState(MUXInputOption muxInput)
+            public MUXInputOption ReadMUXState(DUTInputOption dutInput)
             {
                 byte retVal = ReadRegister(ADDR_MUX_SEL, "ReadMUXState");
-                retVal >>= (byte)muxInput;
+                retVal >>= (byte)dutInput;
                 retVal &= 0x03;
-                return (DUTInputOption) retVal;
+                return (MUXInputOption) retVal;
             }
 
             public string ReadCPLDBuildInfo()

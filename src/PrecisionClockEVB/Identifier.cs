@@ -1,6 +1,5 @@
 using PrecisionClock;
 using FrequencyPlanner;
-using System.Windows.Forms;
 using MCUInterface;
 
 namespace PrecisionClockEVB

@@ -55,11 +55,11 @@ namespace PrecisionClockEVB
             UInt64 returnValue;
 
             returnValue = readData[6];
-            returnValue += (UInt64)(readData[5] << 8);
-            returnValue += (UInt64)(readData[4] << 16);
-            returnValue += (UInt64)(readData[3] << 24);
-            returnValue += (UInt64)(readData[2]);
-            returnValue += (UInt64)(readData[1] << 8);
+            returnValue += (UInt64)readData[5] << 8;
+            returnValue += (UInt64)readData[4] << 16;
+            returnValue += (UInt64)readData[3] << 24;
+            returnValue += (UInt64)readData[2] << 32;
+            returnValue += (UInt64)readData[1] << 40;
 
             return returnValue;
         }
