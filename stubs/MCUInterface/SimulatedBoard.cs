@@ -115,7 +115,7 @@ namespace MCUInterface
         {
             if (transmit[0] != 0x50)
                 throw new CommunicationException(2, "Unknown USB command " + transmit[0].ToString("X") + "h");
-            return Reply(receiveLength - 1);
+            return Reply(0);
         }
 
         /// <summary>
