@@ -122,7 +122,7 @@ namespace PrecisionClock.Tests
             evb.SetTrigger1Delay(65535, true);
             Assert.Throws<CommunicationException>(() => evb.SetTrigger1Delay(-1, true));
             Assert.Throws<CommunicationException>(() => evb.SetTrigger1Delay(65536, true));
-            Assert.Throws<CommunicationException>(() => evb.SetTrigger1Delay(655531, false));
+            Assert.Throws<CommunicationException>(() => evb.SetTrigger1Delay(655351, false));
             Assert.Equal(65535, evb.ReadTrigger1Delay());
         }
 
@@ -352,7 +352,7 @@ namespace PrecisionClock.Tests
             Assert.Equal(0, image.Register(2));
             Assert.Equal(6, image.Register(23));
             Assert.Equal(21, image.Register(21));
-            Assert.Equal(3, image.Register(28));   // CPLD pair left blank without Si5319
+            Assert.Equal(7, image.Register(28));   // CPLD pair left blank without Si5319
             byte checksum = 0;
             for (int i = 1; i < 256; i++)
                 checksum ^= image.Register(i);
@@ -363,6 +363,9 @@ namespace PrecisionClock.Tests
             Assert.Equal(8, si5319.Register(7));
             Assert.Equal(0x07, si5319.Register(28));
             Assert.Equal(0xFF, si5319.Register(29));
+            // The blank pair for CPLD register 7 sits at bytes 28/29, so no later pair clears it.
+            eeprom.WriteImage(si5319);
+            Assert.Equal(0xFF, QueryCpld("BoardTests.EepromLayout", 7));
         }
 
         [Theory]
@@ -437,6 +440,8 @@ namespace PrecisionClock.Tests
             const string id = "BoardTests.Serial";
             Assert.Equal(0xA1B2C3D4E5F6UL, SerialNumberDevice.ReadSerialNumberDevice(id, Identifier.EVB_SERIAL_NUMBER_ADDRESS));
             Assert.Equal(0x12345678UL, SerialNumberDevice.ReadSerialNumberDevice(id, Identifier.DUT_SERIAL_NUMBER_ADDRESS));
+            // The EEPROM does not answer a read without command bytes.
+            Assert.Throws<CommunicationException>(() => SerialNumberDevice.ReadSerialNumberDevice(id, Identifier.EEPROM_ADDRESS));
         }
 
         #endregion

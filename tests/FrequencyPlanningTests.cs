@@ -75,6 +75,8 @@ namespace PrecisionClock.Tests
             Assert.Equal(1, plans.Count);
             FrequencyPlanValuesFreeRun p = plans.Item(0);
             Assert.Equal(311040000.0 / 170020000.0, p.ratio);
+            // 10 kHz out at 170 MHz: N31 1 and 2 are exact; N32 * N1 (8500 * 485000 for N31 2) is beyond int.
+            Assert.Equal(2, new FrequencyPlanFreeRun().GetFrequencyPlans(170000000, 40000, 1, 4).Count);
             string file = Path.GetTempFileName();
             try
             {
@@ -255,6 +257,15 @@ namespace PrecisionClock.Tests
                 Assert.Equal("311040000,0", J(p.foutActual, p.foutError));
             }
             Assert.Equal(101, Enumerable.Range(0, plans.Count).Count(i => plans.Item(i).N31 == 1));
+
+            // 64 kHz: N32 starts at the ceiling of 37 MHz * N31 / fin (2312.5 -> 2313 for N31 4).
+            FrequencyPlanListFreeRun odd = new FrequencyPlanFreeRun().GetFrequencyPlansXAXBRange(
+                FrequencyPlanFreeRun.XAXBFreqBandType.MHz37_41, 64000, 2430, 1);
+            Assert.Equal(37008000, Enumerable.Range(0, odd.Count).Min(i => odd.Item(i).xaxbFreq));
+
+            // 10 kHz out: N32 * N1 is beyond int. Every N32 is exact: 426 (N31 1) + 851 (N31 2) plans.
+            Assert.Equal(1277, new FrequencyPlanFreeRun().GetFrequencyPlansXAXBRange(
+                FrequencyPlanFreeRun.XAXBFreqBandType.MHz163_180, 40000, 1, 4).Count);
         }
 
         [Fact]
@@ -384,6 +395,8 @@ namespace PrecisionClock.Tests
             Assert.Equal(32768 - 15, FineLatency.ConvertFromPicosecond(110, 0, 7));
             Assert.Equal(32768 - 14, FineLatency.ConvertFromPicosecond(50, 1, 7));
             Assert.Equal(0, FineLatency.ConvertFromPicosecond(0, 3, 7));
+            // A delay code reads back positive: 50 ps in 7 ps steps is 49 ps.
+            Assert.Equal(49, FineLatency.ConvertFromBinary(32768 - 14, 1, 7));
             Assert.Throws<ArgumentOutOfRangeException>(() => FineLatency.ConvertFromPicosecond(111, 0, 7));
             Assert.Throws<ArgumentOutOfRangeException>(() => FineLatency.ConvertFromPicosecond(-111, 0, 7));
 

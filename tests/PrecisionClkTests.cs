@@ -267,11 +267,13 @@ namespace PrecisionClock.Tests
         {
             PrecisionClk clk = OpenClk("PrecisionClkTests.SetFrequencies");
             clk.WriteSetting(Setting.CK_CONFIG_REG, 1);
-            FrequencyPlanValues plan = new FrequencyPlan().FindDividers(FIN, 8, 1, true).Item(0);
+            FrequencyPlanValues plan = new FrequencyPlan().FindDividers(25000000, 25, 8, true).Item(0);
             clk.SetFrequencies(plan);
 
-            FrequencyPlanValues v = clk.GetFrequencies(FIN);
-            Assert.Equal(155520000, v.fout);
+            // fin / N31 keeps its fraction in fosc and fout; f3 stays whole hertz.
+            FrequencyPlanValues v = clk.GetFrequencies(25000000);
+            Assert.Equal(new long[] { plan.f3, plan.fosc, 78125000 }, new long[] { v.f3, v.fosc, v.fout });
+            Assert.True(v.useNarrowband);
             Assert.Equal(new[] { plan.N1_HS, plan.NC1_LS, plan.N2_HS, plan.N2_LS, plan.N31 },
                 new[] { v.N1_HS, v.NC1_LS, v.N2_HS, v.N2_LS, v.N31 });
             // This overload turns FSYNC off on an Si5368 and sets ICAL last.
@@ -316,6 +318,11 @@ namespace PrecisionClock.Tests
             Assert.Equal(new long[] { 77760000, 38880000, 19440000, 8000, 64000, 8000, 38880000, 38880000 },
                 new long[] { v.fout2, v.fout3, v.fout4, v.fout5, v.fin3, v.fin4, v.fin2, v.xaxbFreq });
             Assert.Equal(new[] { 3, 0 }, new[] { v.N33, v.N34 });
+
+            // XA/XB = fin1 * N32 / N31 keeps the fraction of fin1 / N31: 25 MHz * 26 / 13.
+            clk.WriteSettingDecimalFormat(Setting.N31, 13);
+            clk.WriteSettingDecimalFormat(Setting.N32, 26);
+            Assert.Equal(50000000, clk.GetFrequencies(25000000, false, false).xaxbFreq);
         }
 
         // Job 15: register files

@@ -74,7 +74,7 @@ namespace FrequencyPlanner
 				// Is a negative number.				
 				int answer = FindTwosComplement(true, 15, val_bin);
 				int res = answer >> shiftCount;
-				result = res*resolution;
+				result = -1*res*resolution;
 				
 			} 
 			else 

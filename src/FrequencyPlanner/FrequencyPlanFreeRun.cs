@@ -129,15 +129,15 @@ namespace FrequencyPlanner
 					currPlan = uniqueAnswers.Item(n3);
 					if (currPlan.f3 >= FrequencyPlanFreeRun.MINIMUM_F3_LIMIT_HZ)
 					{
-						// Starting N32 is left*N31/fin, truncated to an integer.
-						int l = (int)((Math.Ceiling((double)(left*currPlan.N31))) / currPlan.fin);
+						// Starting N32 is left*N31/fin, rounded up to an integer.
+						int l = (int)Math.Ceiling((double)(left*currPlan.N31) / currPlan.fin);
 						xaxbFreq = currPlan.fin * l / currPlan.N31;
 						int r = l;
 						while (xaxbFreq <= right)
 						{
 							// Long integer arithmetic is used here, so fout_Actual is truncated to
 							// whole Hz before it becomes a double.
-							fout_Actual = xaxbFreq * currPlan.N2 / (r * currPlan.N1);
+							fout_Actual = xaxbFreq * currPlan.N2 / ((long)r * currPlan.N1);
 							// Error is in ppm of the requested fout. At 311040000 Hz, 50 ppm is
 							// 15552 Hz.
 							fout_actual_err_ppm = ((fout_Actual - (double)currPlan.fout) / (1.0 * (double)currPlan.fout)) * 1000000.0;
@@ -219,7 +219,7 @@ namespace FrequencyPlanner
 						N32_int = (int)N32_rounded;
 						// Long integer arithmetic, so the result is truncated to whole Hz before
 						// being stored as a double.
-						double xaxbrounded = xaxbFreqHz * currPlan.N2 / (N32_int * currPlan.N1);
+						double xaxbrounded = xaxbFreqHz * currPlan.N2 / ((long)N32_int * currPlan.N1);
 						foutResultErrPpm = (xaxbrounded - (double)currPlan.fout) / (1.0 * (double)currPlan.fout) * 1000000.0;
 						if (System.Math.Abs (foutResultErrPpm) <= FrequencyPlanFreeRun.MAXIMUM_FOUT_ERROR_PPM)
 						{

@@ -500,6 +500,7 @@ namespace PrecisionClock
         {
             FrequencyPlanner.FrequencyPlanValues values = new FrequencyPlanner.FrequencyPlanValues();
             values.fin = fin;
+            values.useNarrowband = IsNarrowband;
             // In wideband mode N2_HS is not read and counts as 1, so N2 equals N2_LS.
             if (IsNarrowband) values.N2_HS = (int)ReadSettingDecimalFormat(PrecisionClockSettingType.N2_HS);
             else values.N2_HS = 1;
@@ -509,10 +510,10 @@ namespace PrecisionClock
             values.N2_LS = (int)ReadSettingDecimalFormat(PrecisionClockSettingType.N2_LS);
             values.N2 = values.N2_HS * values.N2_LS;
             values.N31 = (int)this.ReadSettingDecimalFormat(PrecisionClockSettingType.N31);
-            // f3 must be computed before fosc, and fosc before fout. numerator / denominator is
-            // the unreduced fout / fin ratio N2 / (N1 * N31).
+            // fosc is computed from fin in double, so fin / N31 keeps its fraction, and fout from
+            // fosc. numerator / denominator is the unreduced fout / fin ratio N2 / (N1 * N31).
             values.f3 = values.fin / values.N31;
-            values.fosc = values.f3 * values.N2;
+            values.fosc = (long)((values.fin * 1.0 / values.N31) * values.N2);
             values.fout = values.fosc / values.N1;
             values.numerator = values.N2;
             values.denominator = values.N1 * values.N31;
@@ -558,8 +559,8 @@ namespace PrecisionClock
             if (_chipType == ChipTypeOption.Si5319 || _chipType == ChipTypeOption.Si5326 || _chipType == ChipTypeOption.Si5368 || _chipType == ChipTypeOption.Si5324 || _chipType == ChipTypeOption.Si5369)
             {
                 values.useFreeRun = (this.ReadSetting(PrecisionClockSettingType.FREE_RUN_EN) == 1);
-                // In free-run mode the XA/XB frequency is taken as f3 * N32.
-                if (values.useFreeRun) values.xaxbFreq = values.f3 * values.N32;
+                // In free-run mode the XA/XB frequency is (fin1 / N31) * N32, in double like fin2.
+                if (values.useFreeRun) values.xaxbFreq = (long)((values.fin1 * 1.0 / values.N31) * values.N32);
             }
             if (_chipType == ChipTypeOption.Si5368 || _chipType == ChipTypeOption.Si5367 || _chipType == ChipTypeOption.Si5369)
             {

@@ -206,7 +206,7 @@ namespace PrecisionClockEVB
 
                     if (use_usec && (time > 0xFFFF))
                         throw new CommunicationException("SetTrigger1Delay error. The time value cannot be greater than 65535.");
-                    if (!use_usec && (time > 655530))
+                    if (!use_usec && (time > 655350))
                         throw new CommunicationException("SetTrigger1Delay error. The time value cannot be greater than 655350.");
                 
                     // The enable bit is set before the unit bit and the count are written.

@@ -96,12 +96,14 @@ namespace MCUInterface
         {
             lock (this)
             {
-                if (slaveAddress == EEPROM_ADDRESS)
-                    return Eeprom(transmit, receiveLength);
                 if (slaveAddress == DUT_SERIAL_NUMBER_ADDRESS)
                     return Reply(receiveLength, DUT_SERIAL_NUMBER);
                 if (slaveAddress == EVB_SERIAL_NUMBER_ADDRESS)
                     return Reply(receiveLength, EVB_SERIAL_NUMBER);
+                if (transmit == null || transmit.Length == 0)
+                    throw new CommunicationException(1, "No device answered a plain read at slave address " + slaveAddress.ToString());
+                if (slaveAddress == EEPROM_ADDRESS)
+                    return Eeprom(transmit, receiveLength);
                 if (slaveAddress >= CPLD_FIRST_ADDRESS && slaveAddress < CPLD_FIRST_ADDRESS + CPLD_REGISTER_COUNT)
                     return Cpld(slaveAddress - CPLD_FIRST_ADDRESS + 1, transmit, receiveLength);
                 return Chip(false, transmit[0], transmit[1], receiveLength);
