@@ -14,7 +14,8 @@ namespace PrecisionClock.Tests
     /// Jobs 17 to 20: the pin-controlled chip on the board's CPLD. Control map: FRQSEL four
     /// three-level pins on port 1 (bits 6, 4, 2, 0; two pins at bits 2, 0 on an Si5316), FRQTBL on
     /// port 2 bit 0, BWSEL on port 2 bits 4 and 2, CK_CONF one two-level pin on port 3 bit 0, CK1DIV
-    /// (Si5316) on port 3 bit 1. A three-level pin holds L = 0, M = 1, H = 2 in two bits.
+    /// (Si5316) on port 3 bit 1, every other pin one two-level pin on ports 2 to 6, port 4 bit 4 left to
+    /// the CPLD reset line. A three-level pin holds L = 0, M = 1, H = 2 in two bits.
     /// </summary>
     public class PrecisionClkPinTests
     {
@@ -69,6 +70,21 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
+        public void SetPin_EveryPinIsHeldOnItsOwnBits()
+        {
+            PrecisionClockSettingTypePin[] pins = (PrecisionClockSettingTypePin[])Enum.GetValues(typeof(PrecisionClockSettingTypePin));
+            foreach (PrecisionClockSettingTypePin set in pins)
+            {
+                PrecisionClkPin first = OpenPin(ChipTypeOption.Si5368, "EveryPin." + set, true);
+                first.SetPin(set, new string('H', first.GetPinAsString(set).Length));
+
+                PrecisionClkPin second = OpenPin(ChipTypeOption.Si5368, "EveryPin." + set, true);
+                foreach (PrecisionClockSettingTypePin pin in pins)
+                    Assert.Matches(pin == set ? "^H+$" : "^L+$", second.GetPinAsString(pin));
+            }
+        }
+
+        [Fact]
         public void WriteAllPins_SendsPortsSetOfflineToTheBoard()
         {
             PrecisionClkLowLevelPin low = new PrecisionClkLowLevelPin();
@@ -87,6 +103,8 @@ namespace PrecisionClock.Tests
             Assert.Equal(0x96, ReadPort("WriteAll", 1));
             Assert.Equal(0x01, ReadPort("WriteAll", 3));
             Assert.Equal(0x00, ReadPort("WriteAll", 7));
+            // The CPLD reset line, active low, stays high.
+            Assert.Equal(0x10, ReadPort("WriteAll", 4));
             PrecisionClkPin second = OpenPin(ChipTypeOption.Si5366, "WriteAll", true);
             Assert.Equal("HMMH", second.GetPinAsString(PrecisionClockSettingTypePin.FRQSEL));
             Assert.True(second.IsFsyncEnabled);
@@ -99,7 +117,7 @@ namespace PrecisionClock.Tests
             pin.SetPin(PrecisionClockSettingTypePin.FRQSEL, (byte)80);
             Assert.Equal("HHHH", pin.GetPinAsString(PrecisionClockSettingTypePin.FRQSEL));
 
-            Assert.Throws<ArgumentOutOfRangeException>(() => pin.GetPin(PrecisionClockSettingTypePin.RSTb));
+            Assert.Throws<ArgumentOutOfRangeException>(() => pin.GetPin("RST"));
             Assert.Throws<ArgumentOutOfRangeException>(() => pin.SetPin(PrecisionClockSettingTypePin.CK_CONF, "M"));
             Assert.Throws<ArgumentOutOfRangeException>(() => pin.SetPin(PrecisionClockSettingTypePin.CK_CONF, (byte)2));
             Assert.Throws<ArgumentOutOfRangeException>(() => pin.SetPin(PrecisionClockSettingTypePin.FRQSEL, "LLH"));

@@ -125,6 +125,37 @@ namespace PrecisionClock.Tests
             Assert.Equal(10m, reader.ReadSettingDecimalFormat(Setting.N2_HS));
         }
 
+        [Fact]
+        public void Settings_EveryMemberIsHeldOnItsOwnBits()
+        {
+            Setting[] settings = (Setting[])Enum.GetValues(typeof(Setting));
+            Dictionary<Setting, ulong> widest = new Dictionary<Setting, ulong>();
+            foreach (Setting set in settings)
+            {
+                string id = "PrecisionClkTests.EverySetting." + set;
+                PrecisionClk writer = OpenClk(id);
+                // The value widens until the setting refuses it; the last one written fills it.
+                widest[set] = 0;
+                try
+                {
+                    for (ulong value = 1; ; value = value * 2 + 1)
+                    {
+                        writer.WriteSetting(set, value);
+                        widest[set] = value;
+                    }
+                }
+                catch (DUTException) { }
+                PrecisionClk reader = OpenClk(id);
+                foreach (Setting other in settings)
+                    Assert.Equal(other == set ? widest[set] : 0UL, reader.ReadSetting(other));
+            }
+            // FineLatency's 15-bit code, k up to 10, NFS as wide as NC1_LS, the four input rates alike.
+            Assert.Equal(0x7FFFUL, widest[Setting.FLAT]);
+            Assert.Equal(0xFUL, widest[Setting.BWSEL_REG]);
+            Assert.Equal(widest[Setting.NC1_LS], widest[Setting.NFS]);
+            Assert.Equal(new[] { 7UL, 7UL, 7UL }, new[] { Setting.CLKIN1RATE, Setting.CLKIN2RATE, Setting.CLKIN4RATE }.Select(s => widest[s]));
+        }
+
         [Theory]
         [InlineData(Chip.Si5368, Setting.N1_HS, 4, 0UL)]
         [InlineData(Chip.Si5368, Setting.N1_HS, 11, 7UL)]
@@ -376,6 +407,21 @@ namespace PrecisionClock.Tests
             Assert.Equal("# Main Input Frequency (CKIN1): 19.4400000 MHz", lines[4]);
             Assert.Equal(CustomerLines(a => a == 0 ? 0x40 : a == 45 ? 5 : 0,
                 0, 11, 16, 56, 131, 132, 137, 139, 142, 143), lines.Skip(5));
+        }
+
+        [Fact]
+        public void WriteCustomerRegisters_Si5326FileRestoresItsOutputDividers()
+        {
+            string file = TempFile("");
+            PrecisionClk source = OpenClk("PrecisionClkTests.Customer5326Source", Chip.Si5326);
+            source.WriteSettingDecimalFormat(Setting.NC1_LS, 4);
+            source.WriteSettingDecimalFormat(Setting.NC2_LS, 2);
+            source.WriteCustomerRegisters(file);
+
+            PrecisionClk target = new PrecisionClk();
+            target.Open(true, Chip.Si5326, "PrecisionClkTests.Customer5326Target", file, -1);
+            Assert.Equal(4m, target.ReadSettingDecimalFormat(Setting.NC1_LS));
+            Assert.Equal(2m, target.ReadSettingDecimalFormat(Setting.NC2_LS));
         }
 
         [Fact]

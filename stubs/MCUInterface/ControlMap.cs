@@ -11,8 +11,8 @@ namespace MCUInterface
 {
     /// <summary>
     /// The format:
-    ///   &lt;Setting name="N31"&gt; with one &lt;Field register="43" msb="2" lsb="0"/&gt; a part, most
-    ///   significant part first;
+    ///   &lt;Setting name="N31" chip="Si5326"&gt; (chip optional) with one &lt;Field register="43" msb="2"
+    ///   lsb="0"/&gt; a part, most significant part first;
     ///   &lt;Pin name="FRQSEL" chip="Si5316"&gt; (chip optional) with one &lt;Line port="1" bit="0"
     ///   levels="LMH"/&gt; a pin, in order. A pin with two levels (L, H) takes one bit, a pin with three
     ///   (L, M, H) takes two, from bit upward, holding the level's number (L = 0).
@@ -46,7 +46,7 @@ namespace MCUInterface
             using (controlMap)
                 root = XDocument.Load(controlMap).Root;
             foreach (XElement setting in root.Elements("Setting"))
-                _settings[(string)setting.Attribute("name")] = setting.Elements("Field").Select(f => new Field
+                _settings[SettingKey((string)setting.Attribute("name"), (string)setting.Attribute("chip"))] = setting.Elements("Field").Select(f => new Field
                 {
                     Register = Number(f, "register"),
                     Msb = Number(f, "msb"),
@@ -56,12 +56,13 @@ namespace MCUInterface
         }
 
         /// <summary>
-        /// A name the control map lacks throws DUTException.
+        /// A definition for the chip type comes before one that names no chip; a name the control
+        /// map lacks throws DUTException.
         /// </summary>
-        internal Field[] GetSetting(string name)
+        internal Field[] GetSetting(string name, string chipType)
         {
             Field[] fields;
-            if (!_settings.TryGetValue(name, out fields))
+            if (!_settings.TryGetValue(SettingKey(name, chipType), out fields) && !_settings.TryGetValue(name, out fields))
                 throw new DUTException("The control map holds no setting named " + name);
             return fields;
         }
@@ -83,6 +84,11 @@ namespace MCUInterface
                 Bit = Number(l, "bit"),
                 Levels = (string)l.Attribute("levels")
             }).ToArray();
+        }
+
+        private static string SettingKey(string name, string chipType)
+        {
+            return chipType == null ? name : name + "@" + chipType;
         }
 
         private static byte Number(XElement element, string attribute)

@@ -15,6 +15,7 @@ namespace MCUInterface
         protected RegisterMap _map;
         protected bool _connected;
         private ControlMap _controls;
+        private string _chipType;
 
         public DUTBase(Stream registerMap, Stream controlMap)
         {
@@ -27,11 +28,13 @@ namespace MCUInterface
 
         /// <summary>
         /// When connected, opens the low-level controller on the MCU and leaves it open. With
-        /// connected false no device is touched and every call works on the RAM copy alone.
+        /// connected false no device is touched and every call works on the RAM copy alone. The chip
+        /// type picks the setting definitions made for it.
         /// </summary>
         public void Open(bool connected, string chipType, string mcuIdentifier, int slaveAddress)
         {
             _connected = connected;
+            _chipType = chipType;
             if (connected)
                 _dut.Open(mcuIdentifier, slaveAddress);
         }
@@ -71,7 +74,7 @@ namespace MCUInterface
         /// </summary>
         public void WriteSetting(string settingName, ulong settingValue)
         {
-            ControlMap.Field[] fields = _controls.GetSetting(settingName);
+            ControlMap.Field[] fields = _controls.GetSetting(settingName, _chipType);
             int shift = 0;
             foreach (ControlMap.Field field in fields)
                 shift += field.Width;
@@ -101,7 +104,7 @@ namespace MCUInterface
         /// </summary>
         public ulong ReadSetting(string settingName)
         {
-            ControlMap.Field[] fields = _controls.GetSetting(settingName);
+            ControlMap.Field[] fields = _controls.GetSetting(settingName, _chipType);
             if (_connected)
                 ReadRegisters(fields);
             ulong value = 0;
