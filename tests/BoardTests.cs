@@ -255,6 +255,10 @@ namespace PrecisionClock.Tests
             {
                 cpld.Close();
             }
+            // With the link closed, every write fails and says so.
+            Assert.Throws<CommunicationException>(() => cpld.SetDigitalBits(5, 0x01));
+            Assert.Throws<CommunicationException>(() => cpld.ClearDigitalBits(5, 0x01));
+            Assert.Throws<CommunicationException>(() => cpld.WriteDigitalIOPort(5, 0x01));
         }
 
         [Fact]
@@ -350,8 +354,8 @@ namespace PrecisionClock.Tests
             Assert.Equal(0, image.Register(68));
             Assert.Equal(67, image.Register(1));
             Assert.Equal(0, image.Register(2));
-            Assert.Equal(6, image.Register(23));
-            Assert.Equal(21, image.Register(21));
+            Assert.Equal(7, image.Register(23));
+            Assert.Equal(22, image.Register(21));
             Assert.Equal(7, image.Register(28));   // CPLD pair left blank without Si5319
             byte checksum = 0;
             for (int i = 1; i < 256; i++)

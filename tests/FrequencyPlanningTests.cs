@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using FrequencyPlanner;
@@ -34,6 +35,20 @@ namespace PrecisionClock.Tests
         private static string Words(string s)
         {
             return string.Join(" ", s.Split(new[] { ' ', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        private static void WithCommaDecimals(Action action)
+        {
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
         }
 
         private static FrequencyPlanValues Plan311(bool narrowband)
@@ -80,12 +95,13 @@ namespace PrecisionClock.Tests
             string file = Path.GetTempFileName();
             try
             {
-                plans.SaveToCSVFile(file);
+                // A comma as decimal separator must not split the ratio.
+                WithCommaDecimals(() => plans.SaveToCSVFile(file));
                 string[] lines = File.ReadAllLines(file);
                 Assert.Equal(2, lines.Length);
                 Assert.Equal("row number,fin (Hz),fout (Hz),fout actual (Hz),error (ppm),fout/XA-XB ratio,f3 (Hz),XA-XB (Hz),"
                     + "numerator,denominator,fosc (Hz),N1,N1_HS,N1_LS,N2,N2_HS,N2_LS,N31,N32", lines[0]);
-                Assert.Equal("1,40000,311040000,311040000,0," + p.ratio + ",20000,170020000,7776,1,4976640000,16,8,2,248832,9,27648,2,8501", lines[1]);
+                Assert.Equal("1,40000,311040000,311040000,0," + p.ratio.ToString(CultureInfo.InvariantCulture) + ",20000,170020000,7776,1,4976640000,16,8,2,248832,9,27648,2,8501", lines[1]);
             }
             finally
             {
@@ -104,6 +120,10 @@ namespace PrecisionClock.Tests
             Assert.Equal("622080310,622080299,16806,5598722790", J(best.foutUser, best.foutActual, best.f3, best.fosc));
             Assert.Equal("9,9,1,333124,11,30284,119", J(best.N1, best.N1_HS, best.NC1_LS, best.N2, best.N2_HS, best.N2_LS, best.N31));
             Assert.Equal(-0.018026, best.foutError, 6);
+            string row = null;
+            WithCommaDecimals(() => row = best.ToString());
+            Assert.Equal("2000000,622080310,622080299," + best.foutError.ToString(CultureInfo.InvariantCulture)
+                + ",16806,311040155,1000000,5598722790,9,9,1,333124,11,30284,119", row);
             for (int i = 0; i < plans.Count; i++)
             {
                 Assert.True(Math.Abs(plans.Item(i).foutError) <= 1.0);

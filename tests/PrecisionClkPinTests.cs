@@ -108,6 +108,12 @@ namespace PrecisionClock.Tests
             PrecisionClkPin second = OpenPin(ChipTypeOption.Si5366, "WriteAll", true);
             Assert.Equal("HMMH", second.GetPinAsString(PrecisionClockSettingTypePin.FRQSEL));
             Assert.True(second.IsFsyncEnabled);
+
+            // ReadAllPins keeps what it read for use offline.
+            PrecisionClkPin third = OpenPin(ChipTypeOption.Si5366, "WriteAll", true);
+            third.ReadAllPins();
+            third.Open(false, ChipTypeOption.Si5366, ID + "WriteAll");
+            Assert.Equal("HMMH", third.GetPinAsString(PrecisionClockSettingTypePin.FRQSEL));
         }
 
         [Fact]

@@ -108,7 +108,8 @@ namespace FrequencyPlanner
 						double n2_min = System.Math.Floor (z1);
 						System.Collections.ArrayList foundValues = this.FindN2Combos(n2_max);
 						System.Collections.ArrayList foundValuesMin = this.FindN2Combos(n2_min);
-						foundValues.AddRange (foundValuesMin);
+						if (n2_min != n2_max)
+							foundValues.AddRange (foundValuesMin);
 						for (int n2_item = 0; n2_item < foundValues.Count; n2_item++)
 						{
 							N2Combos n = (N2Combos)foundValues[n2_item];

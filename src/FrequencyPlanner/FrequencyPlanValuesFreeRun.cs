@@ -94,8 +94,8 @@ namespace FrequencyPlanner
 				this.fin.ToString() + "," +
 				this.foutUser.ToString () + "," +
 				this.foutActual.ToString () + "," +
-				this.foutError.ToString () + "," +			
-				this.ratio.ToString () + "," +
+				this.foutError.ToString (System.Globalization.CultureInfo.InvariantCulture) + "," +			
+				this.ratio.ToString (System.Globalization.CultureInfo.InvariantCulture) + "," +
 				this.f3.ToString () + "," +
 				this.xaxbFreq.ToString() + "," +
 				this.numerator.ToString () + "," +

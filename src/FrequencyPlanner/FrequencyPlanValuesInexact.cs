@@ -67,7 +67,7 @@ namespace FrequencyPlanner
 				this.fin.ToString() + "," +
 				this.foutUser.ToString () + "," +
 				this.foutActual.ToString () + "," +
-				this.foutError.ToString () + "," +			
+				this.foutError.ToString (System.Globalization.CultureInfo.InvariantCulture) + "," +			
 				this.f3.ToString () + "," +
 				this.numerator.ToString () + "," +
 				this.denominator.ToString () + "," +

@@ -18,7 +18,7 @@ namespace FrequencyPlanner {
 
         public FrequencyPlanValuesSi5316() => ck2divValues = new long[3];
 
-        //determines whether the CKIN2 settable frequency is valid (i.e., less than 710 MHz)
+        //determines whether the CKIN2 settable frequency is valid (i.e., at most 710 MHz)
         public bool IsCK2INFreqValid(string setting) 
         {
             setting = setting.ToLower();
@@ -38,10 +38,10 @@ namespace FrequencyPlanner {
         public override string ToString() {
 
             string CK2Freqs = "";
-            // Lists only candidates strictly below 710,000,000 Hz. If none qualify, the CKIN2
-            // heading is left out as well.
+            // Lists only the candidates IsCK2INFreqValid accepts, up to 710,000,000 Hz. If none
+            // qualify, the CKIN2 heading is left out as well.
             for(int i = 0; i < 3 ; i++)
-                if (ck2divValues[i] < 710_000_000)
+                if (ck2divValues[i] <= 710_000_000)
                     CK2Freqs = CK2Freqs + "   " + (ck2divValues[i] / 1E+6).ToString("f6") + "\r\n";
 
 

@@ -148,12 +148,12 @@ namespace FrequencyPlanner {
             else
             {
                 //bwsel_reg values for wideband
-                if (f3 >= 10000 && f3 <= 16834000) 
+                if (f3 >= 10000 && f3 <= 16384000) 
                 {
                     k = new int[]{0};
                     bwsel_pin = new string[]{"LL"};
                 }
-                else if (f3 > 16834000 && f3 <= 32768000) 
+                else if (f3 > 16384000 && f3 <= 32768000) 
                 {
                     k = new int[]{0, 1};
                     bwsel_pin = new string[]{"LL", "LM"};

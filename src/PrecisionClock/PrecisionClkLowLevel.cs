@@ -120,10 +120,18 @@ namespace PrecisionClock
       if (CommunicationMode == F32xMCUCommunication.CommunicationModeType.I2C_MODE)
       {
         // This check must come before the byte cast. Unchecked, -1 would become 0xFF and be sent
-        // as an address.
-        if (I2C_ADDRESS < 0)
-          throw new ArgumentOutOfRangeException("I2C address", "The I2C address cannot be a negative number.");
-        SetI2CSlaveAddress((byte)I2C_ADDRESS);
+        // as an address. On either failure the MCU connection is closed again.
+        try
+        {
+          if (I2C_ADDRESS < 0)
+            throw new ArgumentOutOfRangeException("I2C address", "The I2C address cannot be a negative number.");
+          SetI2CSlaveAddress((byte)I2C_ADDRESS);
+        }
+        catch (Exception)
+        {
+          _usbMcu.Close();
+          throw;
+        }
         LogStatus("Precision clock device communication opened with " + mcuIdentifier + " and I2C address " + I2C_ADDRESS.ToString());
       }
       else

@@ -224,10 +224,11 @@ namespace PrecisionClock
 			{
 				try
 				{
-					// Opens and closes the device around the reads, the same as WriteAllPins.
+					// Opens and closes the device around the reads, the same as WriteAllPins, and keeps
+					// what it reads in the map.
 					_dut.Open(_serialNumber);
 					for(int i=1; i <= 7; i++)
-						_dut.ReadReg(_map.Address(i));
+						_map.SetRegister(_map.Address(i), _dut.ReadReg(_map.Address(i)));
 				}
 				catch (Exception e)
 				{

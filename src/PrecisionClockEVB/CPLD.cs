@@ -60,7 +60,7 @@ namespace PrecisionClockEVB
             }
             catch (CommunicationException comX)
             {
-                if (comX.Message.IndexOf(ERROR_STRING) < -1)
+                if (comX.Message.IndexOf(ERROR_STRING) < 0)
                     throw new CommunicationException(comX.Status, "SetDigitalBits (" + CPLD_CMD_SET.ToString("X") + "h) error. " + comX.Message);
             }
         }
@@ -77,7 +77,7 @@ namespace PrecisionClockEVB
             }
             catch (CommunicationException comX)
             {
-                if (comX.Message.IndexOf(ERROR_STRING) < -1)
+                if (comX.Message.IndexOf(ERROR_STRING) < 0)
                     throw new CommunicationException(comX.Status, "ClearDigitalBits (" + CPLD_CMD_CLEAR.ToString("X") + "h) error. " + comX.Message);
             }
         }
@@ -94,7 +94,7 @@ namespace PrecisionClockEVB
             }
             catch (CommunicationException comX)
             {
-                if (comX.Message.IndexOf(ERROR_STRING) < -1)
+                if (comX.Message.IndexOf(ERROR_STRING) < 0)
                     throw new CommunicationException(comX.Status, "WriteDigitalIOPort (" + CPLD_CMD_WRITE.ToString("X") + "h) error. " + comX.Message);
             }
         }
@@ -108,8 +108,9 @@ namespace PrecisionClockEVB
                 byte[] command = new byte[] { 0x44 };
                 byte[] retVal = mcu.CommunicateWithSlaveDevice((byte)(address + ADDR_DELTA), ref command, 1,100);
                 LogStatus("CPLD Command-QueryDigitalIOPort (44h),Data-" + retVal[1].ToString("x") + "h,Return status-" + retVal[0].ToString());
-                // Only the data byte at index 1 is returned. Unlike the write commands, every
-                // communication failure here is rethrown with the command code added.
+                // Only the data byte at index 1 is returned. Unlike the write commands, which let an
+                // error code from the DUT pass, every communication failure here is rethrown with
+                // the command code added.
                 return retVal[1];
             }
             catch (CommunicationException comX)

@@ -129,8 +129,9 @@ namespace PrecisionClockEVB
             // Byte 1 gets the low byte of the final byte's address, and byte 2 is cleared.
             rMap.SetRegister(1, (byte)(rMap.Address(addr) & 0xFF));
             rMap.SetRegister(2, (byte)0x00 );
-            // With a 3-entry map, addr ends at 67, so pairCount is (67 - 54) / 2 = 6.
-            byte pairCount = (byte) ((addr - startAddr) / 2);
+            // addr is on the final byte, so with a 3-entry map it ends at 67 and pairCount is
+            // (67 + 1 - 54) / 2 = 7.
+            byte pairCount = (byte) ((addr + 1 - startAddr) / 2);
             // Byte 21 holds the DUT pair count plus the 15 CPLD pairs. Byte 23 holds the DUT pair
             // count alone.
             rMap.SetRegister(21, (byte) (pairCount + CPLD_PAIR_COUNT));
@@ -165,7 +166,8 @@ namespace PrecisionClockEVB
                     _eeprom.Open(_mcuId);
                     for (int i = 0; i < eMap.Count; i++)
                         _eeprom.WriteEEPROMRegister(eMap.Address(i), eMap.Register(i));
-                    _eeprom.ApplyImage();
+                    if (!_eeprom.ApplyImage())
+                        throw new CommunicationException("WriteImage: The EEPROM image could not be applied.");
             }
             catch (CommunicationException coX)
             {
