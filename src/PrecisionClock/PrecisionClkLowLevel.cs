@@ -12,8 +12,7 @@ namespace PrecisionClock
   {
     #region Fields
     /// <summary>
-    /// Command bytes for the chip. Read and write go through these; SetAddress sends CMD_SETADDR,
-    /// or the literal 0x00 on the slave-device path, which has the same value.
+    /// Command bytes for the chip. Read, write and SetAddress go through these.
     /// CMD_SET_I2C_SLAVE_ADDR is sent only in I2C mode.
     /// </summary>
     private const byte CMD_READ = 0x80;
@@ -254,7 +253,7 @@ namespace PrecisionClock
         byte[] ret;
         if (_slaveAddress > 0)
         {
-          byte[] txBuffer = { 0x00, address };
+          byte[] txBuffer = { CMD_SETADDR, address };
           ret = _usbMcu.CommunicateWithSlaveDevice((byte)_slaveAddress, ref txBuffer, 1);
         }
         else

@@ -52,7 +52,7 @@ namespace PrecisionClockEVB
                 throw new CommunicationException("CPLD address cannot be zero");
             try
             {
-                byte[] command = new byte[] { 0x40, mask };
+                byte[] command = new byte[] { CPLD_CMD_SET, mask };
                 // The reply holds a status byte at index 0 and the register data at index 1. The
                 // log line reads both.
                 byte[] retVal = mcu.CommunicateWithSlaveDevice((byte)(address + ADDR_DELTA), ref command, 1,100);
@@ -71,7 +71,7 @@ namespace PrecisionClockEVB
                 throw new CommunicationException("CPLD address cannot be zero");
             try 
             {
-                byte[] command = new byte[] { 0x41, mask };
+                byte[] command = new byte[] { CPLD_CMD_CLEAR, mask };
                 byte[] retVal = mcu.CommunicateWithSlaveDevice((byte)(address + ADDR_DELTA), ref command, 1,100);
                 LogStatus("CPLD Command-ClearDigitalBits (41h),Data-" + retVal[1].ToString("x") + "h,Return status-" + retVal[0].ToString());
             }
@@ -88,7 +88,7 @@ namespace PrecisionClockEVB
                 throw new CommunicationException("CPLD address cannot be zero");
             try
             {
-                byte[] command = new byte[] { 0x43, data };
+                byte[] command = new byte[] { CPLD_CMD_WRITE, data };
                 byte[] retVal = mcu.CommunicateWithSlaveDevice((byte)(address + ADDR_DELTA), ref command, 1,100);
                 LogStatus("CPLD Command-WriteDigitalIOPort (43h),Data-" + retVal[1].ToString("x") + "h,Return status-" + retVal[0].ToString());
             }
@@ -105,7 +105,7 @@ namespace PrecisionClockEVB
                 throw new CommunicationException("CPLD address cannot be zero");
             try
             {
-                byte[] command = new byte[] { 0x44 };
+                byte[] command = new byte[] { CPLD_CMD_QUERY };
                 byte[] retVal = mcu.CommunicateWithSlaveDevice((byte)(address + ADDR_DELTA), ref command, 1,100);
                 LogStatus("CPLD Command-QueryDigitalIOPort (44h),Data-" + retVal[1].ToString("x") + "h,Return status-" + retVal[0].ToString());
                 // Only the data byte at index 1 is returned. Unlike the write commands, which let an
@@ -135,7 +135,7 @@ namespace PrecisionClockEVB
 
             // Registers 1 to 32 inclusive are queried one at a time, so the saved file always
             // holds all 32 entries.
-            for (int i = 1; i <= CPLD_REGISTER_COUNT; i++)
+            for (int i = START_ADDR; i <= CPLD_REGISTER_COUNT; i++)
                 registerMap.AddRegister((byte)i, this.QueryDigitalIOPort((byte)i));
 
             registerMap.WriteRegisterMapTextFile(fileName);

@@ -57,7 +57,7 @@ namespace PrecisionClockEVB
         {
             _mcuId = "Precision Clock EVB";
             _eeprom = new EEPROMLowLevel();
-            _eeprom.SlaveAddress = 0;
+            _eeprom.SlaveAddress = Identifier.EEPROM_ADDRESS;
         }
 
         public EEPROM(string mcuIdentifier, byte slaveAddress)

@@ -15,11 +15,11 @@ namespace PrecisionClockEVB
         /// </summary>
         public static UInt64 ReadEVBNumber()
         {
-            return ReadSerialNumberDevice("Precision Clock EVB", 0x02);
+            return ReadSerialNumberDevice("Precision Clock EVB", Identifier.EVB_SERIAL_NUMBER_ADDRESS);
         }
         public static UInt64 ReadDUTNumber()
         {
-            return ReadSerialNumberDevice("Precision Clock EVB", 0x01);
+            return ReadSerialNumberDevice("Precision Clock EVB", Identifier.DUT_SERIAL_NUMBER_ADDRESS);
         }
         public static UInt64 ReadSerialNumberDevice(string mcuIdentifier, byte slaveAddress)
         {
