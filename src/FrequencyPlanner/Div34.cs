@@ -28,7 +28,7 @@ namespace FrequencyPlanner
 
             for (int i = 0; i < _R.DIV34.Length; i++)
             {
-                long osfreq_hz = mainFrequencyHz / (long) _R.DIV34[i];
+                long osfreq_hz = mainFrequencyHz / _R.DIV34[i];
                 Status status = Range.IsValidOutputFrequency(_chipType, useFsync, useCmos, osfreq_hz);
                 if (status.isFine)
                     rVal.Add(osfreq_hz, _R.DIV34[i]);

@@ -54,14 +54,12 @@ namespace FrequencyPlanner
 			if (val_ps > 0) 
 			{
 				int res = convert << shiftCount;
-				int result = FindTwosComplement(false, 15, (-1 * res));
-				return result;				
+				return FindTwosComplement(false, 15, (-1 * res));
 			} 
 			else 
 			{
 				int convertPositive = convert * -1;
-				int result = convertPositive << shiftCount;
-				return result;
+				return convertPositive << shiftCount;
 			}			
 		}
 

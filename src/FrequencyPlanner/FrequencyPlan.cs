@@ -69,9 +69,7 @@ namespace FrequencyPlanner
 			FOSC_MAX = R.FOSC_MAX;
 			FOSC_MIN = R.FOSC_MIN;
 			FrequencyPlanList N1s = FindN1s (fpvs);
-			FrequencyPlanList N2andN3 = FindN2andN3Combos(fpvs, N1s);			
-			
-			return N2andN3;
+			return FindN2andN3Combos(fpvs, N1s);
 		}
 
 		public FrequencyPlanList FindN1Combos(long fin, long numerator, long denominator, bool useNarrowband)
@@ -86,8 +84,7 @@ namespace FrequencyPlanner
 			FOSC_MAX = R.FOSC_MAX;
 			FOSC_MIN = R.FOSC_MIN;
 			
-			FrequencyPlanList N1s = FindN1s (fpvs);
-			return N1s;
+			return FindN1s (fpvs);
 		}
 
 		/// <summary>
@@ -107,8 +104,7 @@ namespace FrequencyPlanner
 			FOSC_MAX = foscMaxHz;
 			FOSC_MIN = foscMinHz;
 			
-			FrequencyPlanList N1s = FindN1s (fpvs);
-			return N1s;
+			return FindN1s (fpvs);
 		}
 
 

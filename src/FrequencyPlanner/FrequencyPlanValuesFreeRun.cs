@@ -90,7 +90,7 @@ namespace FrequencyPlanner
 		/// </summary>
 		public override string ToString()
 		{
-			string strg_full = 
+			return
 				this.fin.ToString() + "," +
 				this.foutUser.ToString () + "," +
 				this.foutActual.ToString () + "," +
@@ -109,8 +109,6 @@ namespace FrequencyPlanner
 				this.N2_LS.ToString() + "," +
 				this.N31.ToString() + "," +
 				this.N32.ToString();
-
-			return (strg_full);
 		}
 
 		/// <summary>
@@ -118,7 +116,7 @@ namespace FrequencyPlanner
 		/// and ArrayList.Sort does not keep their original order.
 		/// </summary>
 		public static System.Collections.IComparer sortErrorAscending() {
-			return ((IComparer)(new FrequencyPlanValuesFreeRun.sortErrorAscendingHelper ()));
+			return new FrequencyPlanValuesFreeRun.sortErrorAscendingHelper ();
 		}
 
 		/// <summary>

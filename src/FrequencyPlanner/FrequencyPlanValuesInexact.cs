@@ -63,7 +63,7 @@ namespace FrequencyPlanner
 		/// </summary>
 		public override string ToString()
 		{
-			string strg_full = 
+			return
 				this.fin.ToString() + "," +
 				this.foutUser.ToString () + "," +
 				this.foutActual.ToString () + "," +
@@ -79,8 +79,6 @@ namespace FrequencyPlanner
 				this.N2_HS.ToString() + "," +
 				this.N2_LS.ToString() + "," +
 				this.N31.ToString();
-
-			return (strg_full);
 		}
 
 		#region IComparer Members
@@ -90,7 +88,7 @@ namespace FrequencyPlanner
 		/// kept in order by ArrayList.Sort.
 		/// </summary>
 		public static System.Collections.IComparer sortErrorAscending() {
-			return ((IComparer)(new FrequencyPlanValuesInexact.sortErrorAscendingHelper ()));
+			return new FrequencyPlanValuesInexact.sortErrorAscendingHelper ();
 		}
 
 		/// <summary>

@@ -101,8 +101,7 @@ namespace FrequencyPlanner {
         {
             // Column widths 3 and 12 match the padding in ToString so the headings line up with
             // the rows.
-            string Title = "k".PadLeft(3, ' ') + "f3dB (Hz)".PadLeft(12, ' ') + "\r\n";
-            return Title;
+            return "k".PadLeft(3, ' ') + "f3dB (Hz)".PadLeft(12, ' ') + "\r\n";
         }
 
         public override string ToString() 

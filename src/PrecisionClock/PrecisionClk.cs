@@ -419,21 +419,21 @@ namespace PrecisionClock
             }
             else if (settingName.Equals("NC1_LS") || settingName.Equals("NC2_LS") || settingName.Equals("NC3_LS") || settingName.Equals("NC4_LS") || settingName.Equals("NC5_LS") || settingName.Equals("NFS"))
             {
-                return (decimal)ConvertLowSpeedDivider(true, rawValueConverted);
+                return ConvertLowSpeedDivider(true, rawValueConverted);
             }
             else if (settingName.Equals("N2_LS")) //narrowband single output devices supporting N2_LS do not have N2_HS, so it must be combined with N2_HS outside the low level.
             {
-                if (_R.UseNarrowband) return (decimal)ConvertLowSpeedDivider(true, rawValueConverted);
-                else return (decimal)rawValueConverted;
+                if (_R.UseNarrowband) return ConvertLowSpeedDivider(true, rawValueConverted);
+                else return rawValueConverted;
             }
             else if (settingName.Equals("N31") || settingName.Equals("N32") || settingName.Equals("N33") || settingName.Equals("N34"))
             {
                 // The stored value plus one gives the divide ratio, so raw 0 reads back as 1.
-                return (decimal)(rawValue + 1);
+                return rawValue + 1;
             }
             else
             {
-                return (decimal)rawValue;
+                return rawValue;
             }
 
         }//end method.

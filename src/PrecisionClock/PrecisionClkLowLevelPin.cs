@@ -86,9 +86,7 @@ namespace PrecisionClock
         {
             byte reg = ReadReg(address);
             // Always returns 0 or 1.
-            byte value = (byte)((reg & (1 << bitPosition)) >> bitPosition);
-
-            return value;
+            return (byte)((reg & (1 << bitPosition)) >> bitPosition);
         }
 
 		public void Reset()

@@ -102,8 +102,8 @@ namespace PrecisionClockEVB
 
             if (args.chipType == PrecisionClock.ChipTypeOption.Si5319)
             {
-                rMap.SetRegister(8+20, (byte)0x7);
-                rMap.SetRegister(9+20, (byte)0xff);
+                rMap.SetRegister(8+20, 0x7);
+                rMap.SetRegister(9+20, 0xff);
             }
 
             // The first DUT register is written before the loop, again inside it, and once more
@@ -128,7 +128,7 @@ namespace PrecisionClockEVB
             rMap.SetRegister(addr,   0x40);
             // Byte 1 gets the low byte of the final byte's address, and byte 2 is cleared.
             rMap.SetRegister(1, (byte)(rMap.Address(addr) & 0xFF));
-            rMap.SetRegister(2, (byte)0x00 );
+            rMap.SetRegister(2, 0x00 );
             // addr is on the final byte, so with a 3-entry map it ends at 67 and pairCount is
             // (67 + 1 - 54) / 2 = 7.
             byte pairCount = (byte) ((addr + 1 - startAddr) / 2);

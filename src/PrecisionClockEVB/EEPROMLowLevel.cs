@@ -69,12 +69,12 @@ namespace PrecisionClockEVB
             if (address > 0xFF)
             {
                 low = (byte)(address & 0xFF);
-                command = (byte)0xA;
+                command = 0xA;
             }
             else
             {
                 low = (byte)address;
-                command = (byte)0x2;
+                command = 0x2;
             }
 
             byte[] sendData = new byte[] { command, low, data };
@@ -104,12 +104,12 @@ namespace PrecisionClockEVB
             if (address > 0xFF)
             {
                 low = (byte) (address & 0xFF);
-                command = (byte)0xA + 1;
+                command = 0xA + 1;
             }
             else
             {
                 low = (byte)address;
-                command = (byte)0x2 + 1;
+                command = 0x2 + 1;
             }
 
             byte[] sendData = new byte[] {command, low };

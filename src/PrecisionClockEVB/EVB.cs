@@ -250,7 +250,7 @@ namespace PrecisionClockEVB
                 byte retVal2 = ReadRegister(ADDR_TRIG_DELAY_TIME2, "ReadTrigger1Delay");
                 // Count bytes 0x34 and 0x12 give 4660. The result is multiplied by 10 when
                 // microseconds are off. Each register read opens and closes the link on its own.
-                int delay = (int) ((retVal2 << 8) + retVal);
+                int delay = (retVal2 << 8) + retVal;
                 if (IsMicrosecondsEnabledForTrigger1Delay())
                     return delay;
                 
@@ -516,8 +516,7 @@ namespace PrecisionClockEVB
                 }
                 catch (CommunicationException coX)
                 {
-                    int status = coX.Status;
-                    throw new CommunicationException(status, "Reset error. CPLD register address = " + addr.ToString() + " mask = 0x" + mask.ToString("X") + " " + coX.Message);
+                    throw new CommunicationException(coX.Status, "Reset error. CPLD register address = " + addr.ToString() + " mask = 0x" + mask.ToString("X") + " " + coX.Message);
                 }
                 finally { _cpld.Close(); }
             }
