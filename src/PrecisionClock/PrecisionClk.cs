@@ -201,19 +201,19 @@ namespace PrecisionClock
             switch (_chipType)
             {
                 case ChipTypeOption.Si5319:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3519Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5319Array(); break;
                 case ChipTypeOption.Si5324:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3524Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5324Array(); break;
                 case ChipTypeOption.Si5325:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3525Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5325Array(); break;
                 case ChipTypeOption.Si5326:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3526Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5326Array(); break;
                 case ChipTypeOption.Si5367:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3567Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5367Array(); break;
                 case ChipTypeOption.Si5368:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3568Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5368Array(); break;
                 case ChipTypeOption.Si5369:
-                    customerRegisters = SettingsFileManager.DataArrays.GetSi3569Array(); break;
+                    customerRegisters = SettingsFileManager.DataArrays.GetSi5369Array(); break;
             }//end switch.
 
             try
@@ -610,9 +610,9 @@ namespace PrecisionClock
             // 320 / 40, and dividing by the GCD of 40 reduces it to 8 / 1.
             values.numerator = values.N2;
             values.denominator = values.N1 * values.N31;
-            long isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.numerator, values.denominator);
-            values.numerator = values.numerator / isReducable;
-            values.denominator = values.denominator / isReducable;
+            long gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.numerator, values.denominator);
+            values.numerator = values.numerator / gcd;
+            values.denominator = values.denominator / gcd;
             if (computeAllRatios)
             {
                 FrequencyPlanner.RatioList rt = new FrequencyPlanner.RatioList();
@@ -622,38 +622,38 @@ namespace PrecisionClock
                 {
                     // Input ratios are expressed against N31, so ratio 2 is N32 : N31 in lowest
                     // terms. For example, N32 = 4 and N31 = 6 give 2 : 3.
-                    isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.N32, values.N31);
-                    rt.SetRatio(2, new FrequencyPlanner.Ratio(values.N32 / (int)isReducable, values.N31 / (int)isReducable));
+                    gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.N32, values.N31);
+                    rt.SetRatio(2, new FrequencyPlanner.Ratio(values.N32 / (int)gcd, values.N31 / (int)gcd));
                     // Input ratios 3 and 4 are set only for Si5368 and Si5367, while output ratios
                     // 3 to 5 also cover Si5369.
                     if (_chipType == ChipTypeOption.Si5368 || _chipType == ChipTypeOption.Si5367)
                     {
-                        isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.N33, values.N31);
-                        rt.SetRatio(3, new FrequencyPlanner.Ratio((int)(values.N33 / isReducable), values.N31 / (int)isReducable));
-                        isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.N34, values.N31);
-                        rt.SetRatio(4, new FrequencyPlanner.Ratio((int)(values.N34 / isReducable), values.N31 / (int)isReducable));
+                        gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.N33, values.N31);
+                        rt.SetRatio(3, new FrequencyPlanner.Ratio((int)(values.N33 / gcd), values.N31 / (int)gcd));
+                        gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.N34, values.N31);
+                        rt.SetRatio(4, new FrequencyPlanner.Ratio((int)(values.N34 / gcd), values.N31 / (int)gcd));
                     }//end if.
                     // Output ratios are expressed against NC1_LS, because every output shares
                     // N1_HS.
-                    isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC2_LS, values.NC1_LS);
-                    ot.SetRatio(2, new FrequencyPlanner.Ratio(values.NC2_LS / (int)isReducable, values.NC1_LS / (int)isReducable));
+                    gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC2_LS, values.NC1_LS);
+                    ot.SetRatio(2, new FrequencyPlanner.Ratio(values.NC2_LS / (int)gcd, values.NC1_LS / (int)gcd));
                     if (_chipType == ChipTypeOption.Si5368 || _chipType == ChipTypeOption.Si5367 || _chipType == ChipTypeOption.Si5369)
                     {
-                        isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC3_LS, values.NC1_LS);
-                        ot.SetRatio(3, new FrequencyPlanner.Ratio((int)(values.NC3_LS / isReducable), values.NC1_LS / (int)isReducable));
-                        isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC4_LS, values.NC1_LS);
-                        ot.SetRatio(4, new FrequencyPlanner.Ratio((int)(values.NC4_LS / isReducable), values.NC1_LS / (int)isReducable));
+                        gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC3_LS, values.NC1_LS);
+                        ot.SetRatio(3, new FrequencyPlanner.Ratio((int)(values.NC3_LS / gcd), values.NC1_LS / (int)gcd));
+                        gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC4_LS, values.NC1_LS);
+                        ot.SetRatio(4, new FrequencyPlanner.Ratio((int)(values.NC4_LS / gcd), values.NC1_LS / (int)gcd));
                         if (values.useFSYNC)
                         {
                             // In FSYNC mode output 5 is derived from the NC2 path, so its ratio is
                             // taken against NC2_LS instead of NC1_LS.
-                            isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC5_LS, values.NC2_LS);
-                            ot.SetRatio(5, new FrequencyPlanner.Ratio((int)(values.NC5_LS / isReducable), values.NC2_LS / (int)isReducable));
+                            gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC5_LS, values.NC2_LS);
+                            ot.SetRatio(5, new FrequencyPlanner.Ratio((int)(values.NC5_LS / gcd), values.NC2_LS / (int)gcd));
                         }//end if.
                         else
                         {
-                            isReducable = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC5_LS, values.NC1_LS);
-                            ot.SetRatio(5, new FrequencyPlanner.Ratio((int)(values.NC5_LS / isReducable), values.NC1_LS / (int)isReducable));
+                            gcd = FrequencyPlanner.GCD.ComputeGCD_Iterative(values.NC5_LS, values.NC1_LS);
+                            ot.SetRatio(5, new FrequencyPlanner.Ratio((int)(values.NC5_LS / gcd), values.NC1_LS / (int)gcd));
                         }//end else.
                     }//end if.
                     rt.ReduceAll();

@@ -8,13 +8,13 @@ namespace SettingsFileManager
     /// </summary>
     public class DataArrays
     {
-        public static byte[] GetSi3519Array() { return GetSingleLoopArray(); }
-        public static byte[] GetSi3524Array() { return GetSingleLoopArray(); }
-        public static byte[] GetSi3525Array() { return GetSingleLoopArray(); }
-        public static byte[] GetSi3526Array() { return GetSingleLoopArray(); }
-        public static byte[] GetSi3567Array() { return GetMultiOutputArray(); }
-        public static byte[] GetSi3568Array() { return GetMultiOutputArray(); }
-        public static byte[] GetSi3569Array() { return GetMultiOutputArray(); }
+        public static byte[] GetSi5319Array() { return GetSingleLoopArray(); }
+        public static byte[] GetSi5324Array() { return GetSingleLoopArray(); }
+        public static byte[] GetSi5325Array() { return GetSingleLoopArray(); }
+        public static byte[] GetSi5326Array() { return GetSingleLoopArray(); }
+        public static byte[] GetSi5367Array() { return GetMultiOutputArray(); }
+        public static byte[] GetSi5368Array() { return GetMultiOutputArray(); }
+        public static byte[] GetSi5369Array() { return GetMultiOutputArray(); }
 
         /// <summary>
         /// Registers 0 to 11, 19 to 25, 31 to 36, 40 to 48, 55, 131, 132, 137, 138, 139, 142 and 143.
