@@ -14,7 +14,7 @@ namespace FrequencyPlanner
 		public FineLatency(LoopBandwidthValues currAnswer)
 		{
 			FineLatencyValues val;
-			int index;
+			int k;
 
 			int rankCounter = currAnswer.Count - 1;
 			//the answer provided is from the current frequency programming
@@ -23,10 +23,10 @@ namespace FrequencyPlanner
 			{
 				for (int i = 0; i < currAnswer.Count; i++) 
 				{
-					index = currAnswer.GetkItem(i);
+					k = currAnswer.GetkItem(i);
 					val = new FineLatencyValues();
 					val.resolution = GetFineLatencyResolution(currAnswer.Getf3dbItem(i));
-					val.k = index;
+					val.k = k;
 					val.rank = rankCounter;
 					rankCounter--;
 					this._list.Add(val);

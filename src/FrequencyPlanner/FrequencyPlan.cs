@@ -118,7 +118,7 @@ namespace FrequencyPlanner
 		#region Support Functions
 
 		/// <summary>
-		/// Here the loop value fosc is the total N1 divider, running over every integer N1 with
+		/// Here the loop value n1 is the total N1 divider, running over every integer N1 with
 		/// fout*N1 inside [FOSC_MIN, FOSC_MAX]. Each N1_HS is tried, and the quotient NC1_LS must
 		/// be within range and either 1 or even.
 		/// </summary>
@@ -126,8 +126,8 @@ namespace FrequencyPlanner
 		{
 			FrequencyPlanList plans = new FrequencyPlanList();
 			FrequencyPlanValues currPlan = new FrequencyPlanValues();
-			int fosc;
-			double tmp;
+			int n1;
+			double nc1_ls;
 			int n1_hs;
 			bool skip;
 
@@ -135,7 +135,7 @@ namespace FrequencyPlanner
 			int n1_max_multiple = (int)Math.Floor ((double)FOSC_MAX/input.fout);
 			for (int k = 1; k <= (n1_max_multiple - n1_min_multiple) + 1 ; k++) 
 			{
-				fosc = (k - 1) + n1_min_multiple;
+				n1 = (k - 1) + n1_min_multiple;
 				for (int j = 1; j <= R.N1_HS.Length; j++) 
 				{  
 					n1_hs = R.N1_HS[j-1];
@@ -143,19 +143,19 @@ namespace FrequencyPlanner
 					//those values that we need to skip
 					skip = (Array.IndexOf (R.N1_HS_SKIP, n1_hs, 0, R.N1_HS_SKIP.Length) > -1);
 
-					tmp = (double)fosc / (double)n1_hs;
-					if ((tmp >= R.N1_LS_MIN && tmp <= R.N1_LS_MAX)) 
+					nc1_ls = (double)n1 / (double)n1_hs;
+					if ((nc1_ls >= R.N1_LS_MIN && nc1_ls <= R.N1_LS_MAX)) 
 					{     //test range for even number
-						if ((tmp == 1 || tmp % 2 == 0)) 
+						if ((nc1_ls == 1 || nc1_ls % 2 == 0)) 
 						{														//make sure we do not skip a resonable choice				
 							// An NC1_LS of 1 is refused when this N1_HS is in the skip list. Even
 							// quotients are always kept.
-							if ((tmp == 1 && !skip) || tmp != 1) 
+							if ((nc1_ls == 1 && !skip) || nc1_ls != 1) 
 							{							
 								//all tests passed, so we should store this value in the answersolution
 								currPlan = new FrequencyPlanValues();
 								currPlan.N1_HS = n1_hs;
-								currPlan.NC1_LS = (int)tmp;
+								currPlan.NC1_LS = (int)nc1_ls;
 								currPlan.N1 = currPlan.N1_HS * currPlan.NC1_LS;
 								currPlan.fosc = (long)input.fout * currPlan.N1;
 								

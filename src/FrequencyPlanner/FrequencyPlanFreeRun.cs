@@ -124,39 +124,39 @@ namespace FrequencyPlanner
 				left = GetXAXBMin(band);
 				right = GetXAXBMax(band);
 
-				for (int n3 = 0; n3 < uniqueAnswers.Count; n3++)
+				for (int i = 0; i < uniqueAnswers.Count; i++)
 				{
-					currPlan = uniqueAnswers.Item(n3);
+					currPlan = uniqueAnswers.Item(i);
 					if (currPlan.f3 >= FrequencyPlanFreeRun.MINIMUM_F3_LIMIT_HZ)
 					{
 						// Starting N32 is left*N31/fin, rounded up to an integer.
-						int l = (int)Math.Ceiling((double)(left*currPlan.N31) / currPlan.fin);
-						xaxbFreq = currPlan.fin * l / currPlan.N31;
-						int r = l;
+						int n32Min = (int)Math.Ceiling((double)(left*currPlan.N31) / currPlan.fin);
+						xaxbFreq = currPlan.fin * n32Min / currPlan.N31;
+						int n32 = n32Min;
 						while (xaxbFreq <= right)
 						{
 							// Long integer arithmetic is used here, so fout_Actual is truncated to
 							// whole Hz before it becomes a double.
-							fout_Actual = xaxbFreq * currPlan.N2 / ((long)r * currPlan.N1);
+							fout_Actual = xaxbFreq * currPlan.N2 / ((long)n32 * currPlan.N1);
 							// Error is in ppm of the requested fout. At 311040000 Hz, 50 ppm is
 							// 15552 Hz.
 							fout_actual_err_ppm = ((fout_Actual - (double)currPlan.fout) / (1.0 * (double)currPlan.fout)) * 1000000.0;
 							if (Math.Abs (fout_actual_err_ppm) <= FrequencyPlanFreeRun.MAXIMUM_FOUT_ERROR_PPM) 
 							{
 								ratioAnswer = 1.0 * fout_Actual / xaxbFreq;
-								if ((fout_Actual >= R.FOUT_MIN) && (fout_Actual <= R.FOUT_MAX) && r >= R.N3_MIN && r <= R.N3_MAX)
+								if ((fout_Actual >= R.FOUT_MIN) && (fout_Actual <= R.FOUT_MAX) && n32 >= R.N3_MIN && n32 <= R.N3_MAX)
 								{
 									currAnswer = new FrequencyPlanValuesFreeRun(currPlan);
 									currAnswer.foutActual = (long)fout_Actual;
 									currAnswer.foutError = fout_actual_err_ppm;
 									currAnswer.xaxbFreq = xaxbFreq; 
-									currAnswer.N32 = r;
+									currAnswer.N32 = n32;
 									currAnswer.ratio = ratioAnswer;
 									currAnswers.Add (currAnswer);
 								}
 							}
-							r++;
-							xaxbFreq = currPlan.fin * r / currPlan.N31;
+							n32++;
+							xaxbFreq = currPlan.fin * n32 / currPlan.N31;
 						}
 					}
 				}
@@ -209,9 +209,9 @@ namespace FrequencyPlanner
  */
 				FrequencyPlanList uniqueAnswers = validPlans.CreateUniqueListBasedOnF3();
 				
-				for (int n3 = 0; n3 < uniqueAnswers.Count; n3++)
+				for (int i = 0; i < uniqueAnswers.Count; i++)
 				{
-					currPlan = uniqueAnswers.Item(n3);
+					currPlan = uniqueAnswers.Item(i);
 					if (currPlan.f3 >= FrequencyPlanFreeRun.MINIMUM_F3_LIMIT_HZ)
 					{
 						N32_curr = (double)xaxbFreqHz * (double)currPlan.N31 / (double)finHz;

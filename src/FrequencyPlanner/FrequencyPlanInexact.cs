@@ -34,7 +34,7 @@ namespace FrequencyPlanner
 			
 			FrequencyPlanListInexact currAnswers = new FrequencyPlanListInexact();
 			// Kept as a double here, unlike FrequencyPlan, which truncates fout.
-			double _fout = (double)fin * ((double)numerator / (double)denominator);
+			double fout = (double)fin * ((double)numerator / (double)denominator);
 			FrequencyPlanValuesInexact currAnswer;
 			FrequencyPlanValues currPlan;
 	
@@ -48,13 +48,12 @@ namespace FrequencyPlanner
 				// Below 10 MHz, the fosc window shrinks around its centre in proportion to fout/10
 				// MHz. For example, a 1 MHz fout searches the middle tenth of the span. The result
 				// is then clamped to the full range.
-				if (_fout < FrequencyPlanInexact.CROSS_OVER_FREQ_HZ) 
+				if (fout < FrequencyPlanInexact.CROSS_OVER_FREQ_HZ) 
 				{
-					// tmpAverage holds the full fosc span.
-					long tmpAverage = (R.FOSC_MAX - R.FOSC_MIN); 
-					long center = tmpAverage/2 + R.FOSC_MIN;
-					long min = (long)((double)center - (tmpAverage/2) * (_fout/(double)FrequencyPlanInexact.CROSS_OVER_FREQ_HZ));
-					long max = (long)((double)center + (tmpAverage/2) * (_fout/(double)FrequencyPlanInexact.CROSS_OVER_FREQ_HZ));
+					long foscSpan = (R.FOSC_MAX - R.FOSC_MIN); 
+					long center = foscSpan/2 + R.FOSC_MIN;
+					long min = (long)((double)center - (foscSpan/2) * (fout/(double)FrequencyPlanInexact.CROSS_OVER_FREQ_HZ));
+					long max = (long)((double)center + (foscSpan/2) * (fout/(double)FrequencyPlanInexact.CROSS_OVER_FREQ_HZ));
 					if (min < R.FOSC_MIN)
 						min = R.FOSC_MIN;
 					if (max > R.FOSC_MAX)
@@ -74,7 +73,7 @@ namespace FrequencyPlanner
 			if (validPlans.Count == 0)
 				return currAnswers;
 
-			double n2_curr;
+			double foutActual;
 
 			//For loop to check out all of the valid answer frequency plan frequency settings
 			//First the F1 plan will be evaluated
@@ -93,9 +92,9 @@ namespace FrequencyPlanner
 
 				for (long n3_item = n3Min; n3_item <= n3Max; n3_item++)
 				{
-					// foscd here is f3 = fin/N3, using integer division.
-					long foscd = fin / n3_item;
-					if (foscd >= FrequencyPlanInexact.MINIMUM_F3_LIMIT_HZ) 
+					// f3 = fin/N3, using integer division.
+					long f3 = fin / n3_item;
+					if (f3 >= FrequencyPlanInexact.MINIMUM_F3_LIMIT_HZ) 
 					{						
 						//Now we know what the bounds are for N3 (how fine we can, the make this search faster we can eliminate a couple of the loops at the begining
 						//For efficiency later on we are going to calcualte N2 here and break out of the calcualtion only when needed
@@ -103,9 +102,9 @@ namespace FrequencyPlanner
 
 						//The N2 is a variable to find which other configurations of N2_HS and N2_LS satisfy the requirement						
 						
-						double z1 = (1.0 * numerator * n3_item * currPlan.N1) / (1.0*denominator);
-						double n2_max = System.Math.Ceiling (z1);
-						double n2_min = System.Math.Floor (z1);
+						double n2Exact = (1.0 * numerator * n3_item * currPlan.N1) / (1.0*denominator);
+						double n2_max = System.Math.Ceiling (n2Exact);
+						double n2_min = System.Math.Floor (n2Exact);
 						System.Collections.ArrayList foundValues = this.FindN2Combos(n2_max);
 						System.Collections.ArrayList foundValuesMin = this.FindN2Combos(n2_min);
 						if (n2_min != n2_max)
@@ -114,21 +113,21 @@ namespace FrequencyPlanner
 						{
 							N2Combos n = (N2Combos)foundValues[n2_item];
 							// Achieved fout = fin*N2/(N3*N1).
-							n2_curr = ((double)fin * n.n2_hs * n.n2_ls) / (1.0*n3_item*currPlan.N1);
-							double foutActualErrPpm = (n2_curr - (double)_fout) / (1.0 * (double)_fout) * 1000000.0;
+							foutActual = ((double)fin * n.n2_hs * n.n2_ls) / (1.0*n3_item*currPlan.N1);
+							double foutActualErrPpm = (foutActual - (double)fout) / (1.0 * (double)fout) * 1000000.0;
 							if (Math.Abs(foutActualErrPpm) <= FrequencyPlanInexact.MAXIMUM_FOUT_ERROR_PPM)
 							{
-								if (n3_item <= R.N3_MAX && n3_item >= R.N3_MIN && foscd <= R.F3_MAX && foscd >= R.F3_MIN && n2_curr <= R.FOUT_MAX && n2_curr >= R.FOUT_MIN)
+								if (n3_item <= R.N3_MAX && n3_item >= R.N3_MIN && f3 <= R.F3_MAX && f3 >= R.F3_MIN && foutActual <= R.FOUT_MAX && foutActual >= R.FOUT_MIN)
 								{
 									//For efficiency we can only arrive all the way up here if all the constraints were met
 									currAnswer = new FrequencyPlanValuesInexact ();
 									currAnswer.denominator = denominator;
-									currAnswer.f3 = foscd;
+									currAnswer.f3 = f3;
 									currAnswer.fin = fin;
 									currAnswer.fosc = currPlan.fosc;
-									currAnswer.foutActual = (long) Math.Round (n2_curr);
+									currAnswer.foutActual = (long) Math.Round (foutActual);
 									currAnswer.foutError = foutActualErrPpm;
-									currAnswer.foutUser = (long)_fout;
+									currAnswer.foutUser = (long)fout;
 									currAnswer.N1 = currPlan.N1;
 									currAnswer.N1_HS = currPlan.N1_HS;
 									currAnswer.N2 = n.n2_hs * n.n2_ls;

@@ -264,21 +264,19 @@ namespace PrecisionClock
 
 		public FrequencyPlanValuesPin GetFrequencies()
 		{
-			FrequencyPlanPin PlanPin = new FrequencyPlanPin();
-			FrequencyPlanValuesPin xvalues = PlanPin.FindSolution(base.GetPinAsString("FRQSEL"), base.GetPinAsString("FRQTBL"), this.IsNarrowband);
+			FrequencyPlanPin planPin = new FrequencyPlanPin();
+			FrequencyPlanValuesPin values = planPin.FindSolution(base.GetPinAsString("FRQSEL"), base.GetPinAsString("FRQTBL"), this.IsNarrowband);
 			if (_R.UseFSYNC)
-				xvalues.useFSYNC = base.GetPinAsString("ck_conf").Equals("H");
-			return xvalues;
+				values.useFSYNC = base.GetPinAsString("ck_conf").Equals("H");
+			return values;
 		}
 
 		public FrequencyPlanValuesSi5316 GetFrequenciesSi5316()
 		{
 			// This getter also forces CK1DIV low, the same as SetFrequencies does for this part.
 			base.SetPin("CK1DIV", "L");
-			FrequencyPlanSi5316 PlanPin = new FrequencyPlanSi5316();
-			FrequencyPlanValuesSi5316 xvalues = PlanPin.FindSolution(base.GetPinAsString("FRQSEL"));
-			
-			return xvalues;
+			FrequencyPlanSi5316 planSi5316 = new FrequencyPlanSi5316();
+			return planSi5316.FindSolution(base.GetPinAsString("FRQSEL"));
 		}
    }
 }
