@@ -9,7 +9,7 @@ using Xunit;
 namespace PrecisionClock.Tests
 {
     /// <summary>
-    /// Jobs 21 to 25: the board's triggers, clock routing, CPLD, boot EEPROM and identity, on the
+    /// The board's triggers, clock routing, CPLD, boot EEPROM and identity, on the
     /// simulated board. Every test uses its own MCU identifier.
     /// </summary>
     public class BoardTests
@@ -56,7 +56,7 @@ namespace PrecisionClock.Tests
             return args;
         }
 
-        #region Job 21: triggers
+        #region Triggers
 
         [Fact]
         public void Triggers_SelectAndReadBack()
@@ -128,7 +128,7 @@ namespace PrecisionClock.Tests
 
         #endregion
 
-        #region Job 22: clock routing and control
+        #region Clock routing and control
 
         [Fact]
         public void Mux_ConnectAndReadBackPerClkin()
@@ -236,7 +236,7 @@ namespace PrecisionClock.Tests
 
         #endregion
 
-        #region Job 23: CPLD
+        #region CPLD
 
         [Fact]
         public void Cpld_WriteSetClearQuery()
@@ -319,7 +319,7 @@ namespace PrecisionClock.Tests
 
         #endregion
 
-        #region Job 24: EEPROM
+        #region EEPROM
 
         [Fact]
         public void Eeprom_WriteImageSetsBoardTypeAndChip()
@@ -421,7 +421,7 @@ namespace PrecisionClock.Tests
 
         #endregion
 
-        #region Job 25: identity
+        #region Identity
 
         [Fact]
         public void Identifier_QueriesEachPart()

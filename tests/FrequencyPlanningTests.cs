@@ -9,7 +9,7 @@ using Range = FrequencyPlanner.Range;
 
 namespace PrecisionClock.Tests
 {
-    // Jobs 1 to 10 of JOBS.md (frequency planning, no board); values worked out from the rules.
+    // Frequency planning, no board; values worked out from the rules.
     public class FrequencyPlanningTests
     {
         private static string J(params object[] values)
@@ -56,10 +56,10 @@ namespace PrecisionClock.Tests
             return new FrequencyPlan().FindDividers(19440000, 16, 1, narrowband).Item(0);
         }
 
-        // ---------- one test per job ----------
+        // ---------- one test per planner ----------
 
         [Fact]
-        public void Job01_ExactPlans_FindDividersWithTitleAndRows()
+        public void ExactPlans_FindDividersWithTitleAndRows()
         {
             // fout 311.04 MHz: N1 16 (8x2, 4x4) and 18 (9x2); narrowband N31 starts at 10.
             FrequencyPlanList plans = new FrequencyPlan().FindDividers(19440000, 16, 1, true);
@@ -81,7 +81,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job02_FreeRun_GetFrequencyPlansAndSaveToCsv()
+        public void FreeRun_GetFrequencyPlansAndSaveToCsv()
         {
             // Unique f3 = 40000/N31. N31 2 divides 170.02 MHz exactly (N32 8501); N31 1 rounds
             // N32 to 4250 (117 ppm); N31 >= 3 gives f3 < 16 kHz and is skipped (N31 4 would be exact).
@@ -110,7 +110,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job03_Inexact_PlansSortedByErrorAndUniqueFoscKeepsBest()
+        public void Inexact_PlansSortedByErrorAndUniqueFoscKeepsBest()
         {
             // fout 622080310 Hz, N1 8 (4x2) or 9 (9x1). Best: 2e6*333124/(119*9) = 622080298.79 Hz.
             FrequencyPlanInexact planner = new FrequencyPlanInexact();
@@ -137,7 +137,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job04_PinPlan_FindSolutionInAnyLetterCase()
+        public void PinPlan_FindSolutionInAnyLetterCase()
         {
             // LLHM/L: 19.44 MHz in and out; first narrowband plan N1 250 (5x50), N2 2500, N3 10.
             FrequencyPlanValuesPin p = new FrequencyPlanPin().FindSolution("llhm", "l", true);
@@ -146,7 +146,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job05_Si5316_FindSolutionByFrqselWithCkin2Choices()
+        public void Si5316_FindSolutionByFrqselWithCkin2Choices()
         {
             // LH -> pins MLML, 77.76 MHz: N1 64 (8x8), N31 39, N2 64*39 = 2496.
             FrequencyPlanValuesSi5316 p = new FrequencyPlanSi5316().FindSolution("lH");
@@ -159,7 +159,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job06_LoopBandwidth_CalculateBandwidthsForExactPlan()
+        public void LoopBandwidth_CalculateBandwidthsForExactPlan()
         {
             // Si5368 (narrowband, serial): N2 2560 <= 5000 gives k 4..10 from f3 1944000.
             LoopBandwidthValues bw = new LoopBandwidth(ChipTypeOption.Si5368).CalculateBandwidths(Plan311(true));
@@ -175,7 +175,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job07_FineLatency_TableAndConversions()
+        public void FineLatency_TableAndConversions()
         {
             FineLatency fl = new FineLatency(new LoopBandwidth(ChipTypeOption.Si5368).CalculateBandwidths(Plan311(true)));
 
@@ -191,7 +191,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job08_LockRange_FindRangeForExactPlan()
+        public void LockRange_FindRangeForExactPlan()
         {
             // N1 16, N2 2560, N3 10: in max = min(5.67e9*10/2560, 2e6*10, ...) = 20 MHz,
             // in min = 4.85e9*10/2560 = 18945312; out = in*2560/160.
@@ -203,7 +203,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job09_Div34_FindDividersKeepsValidOutputs()
+        public void Div34_FindDividersKeepsValidOutputs()
         {
             // CMOS caps Si5368 outputs at 212.5 MHz, so 622.08/1 and /2 are dropped.
             Div34Values d = new Div34(ChipTypeOption.Si5368).FindDividers(622080000, true, false);
@@ -212,7 +212,7 @@ namespace PrecisionClock.Tests
         }
 
         [Fact]
-        public void Job10_Range_ValidatesFrequenciesForChip()
+        public void Range_ValidatesFrequenciesForChip()
         {
             Status ok = Range.IsValidInputFrequency(ChipTypeOption.Si5316, false, 19380000);
             Status bad = Range.IsValidInputFrequency(ChipTypeOption.Si5316, false, 19379999);

@@ -11,7 +11,7 @@ using Xunit;
 namespace PrecisionClock.Tests
 {
     /// <summary>
-    /// Jobs 17 to 20: the pin-controlled chip on the board's CPLD. Control map: FRQSEL four
+    /// The pin-controlled chip on the board's CPLD. Control map: FRQSEL four
     /// three-level pins on port 1 (bits 6, 4, 2, 0; two pins at bits 2, 0 on an Si5316), FRQTBL on
     /// port 2 bit 0, BWSEL on port 2 bits 4 and 2, CK_CONF one two-level pin on port 3 bit 0, CK1DIV
     /// (Si5316) on port 3 bit 1, every other pin one two-level pin on ports 2 to 6, port 4 bit 4 left to
@@ -49,7 +49,7 @@ namespace PrecisionClock.Tests
             return file;
         }
 
-        // ---- Job 17: pins ----
+        // ---- pins ----
 
         [Fact]
         public void SetPin_IsHeldOnTheBoardForASecondObject()
@@ -162,7 +162,7 @@ namespace PrecisionClock.Tests
             }
         }
 
-        // ---- Job 18: loop bandwidth pins ----
+        // ---- loop bandwidth pins ----
 
         [Fact]
         public void SetBwsel_IsReadBackAsKByASecondObject()
@@ -210,7 +210,7 @@ namespace PrecisionClock.Tests
             }
         }
 
-        // ---- Job 19: pin frequency plans ----
+        // ---- pin frequency plans ----
 
         [Fact]
         public void SetFrequencies_WithFsync_IsReadBackFromTheBoard()
@@ -293,7 +293,7 @@ namespace PrecisionClock.Tests
             Assert.Equal(156, read.N3);
         }
 
-        // ---- Job 20: low-level pins ----
+        // ---- low-level pins ----
 
         [Fact]
         public void LowLevelPin_SetPinKeepsTheOtherBitsOfThePort()

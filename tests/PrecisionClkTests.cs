@@ -1,4 +1,4 @@
-// Jobs 11 to 16: PrecisionClk and PrecisionClkLowLevel on the simulated board, one identifier a test.
+// PrecisionClk and PrecisionClkLowLevel on the simulated board, one identifier a test.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,7 +42,7 @@ namespace PrecisionClock.Tests
             return clk;
         }
 
-        // Job 11: Open
+        // Open
 
         [Fact]
         public void Open_EveryOverloadReachesTheSameChip()
@@ -109,7 +109,7 @@ namespace PrecisionClock.Tests
             Assert.Equal(1UL, off.ReadSetting(Setting.FREE_RUN_EN));
         }
 
-        // Job 12: settings
+        // Settings
 
         [Fact]
         public void Settings_WrittenByOneClockAreReadByAnotherOnTheSameBoard()
@@ -235,7 +235,7 @@ namespace PrecisionClock.Tests
             Assert.Equal(new ulong[] { 0, 0 }, new[] { Setting.FREE_RUN_EN, Setting.N31 }.Select(board.ReadSetting));
         }
 
-        // Job 13: read the frequency plan
+        // Read the frequency plan
 
         [Fact]
         public void GetFrequencies_ComputesThePlanFromTheChipsDividers()
@@ -291,7 +291,7 @@ namespace PrecisionClock.Tests
             Assert.Null(noRatios.outputRatios.GetFrequencyRatio(2));
         }
 
-        // Job 14: program a frequency plan
+        // Program a frequency plan
 
         [Fact]
         public void SetFrequencies_ProgramsAPlanFromFindDividers()
@@ -356,7 +356,7 @@ namespace PrecisionClock.Tests
             Assert.Equal(50000000, clk.GetFrequencies(25000000, false, false).xaxbFreq);
         }
 
-        // Job 15: register files
+        // Register files
 
         [Fact]
         public void RegisterMapTextFile_IsDownloadedByOpenWithARegisterMapFile()
